@@ -48,10 +48,15 @@ namespace startbg
             // Generate argument list & create process
             List<string> newArgs = new List<string>(args);
             // Drop the executable so only the remaining arguments are passed on. With one argument
-            // the list is empty and Arguments is "".
+            // the list is empty and no argument is passed on. Each one stays a single argument.
             newArgs.RemoveAt(0);
-            procInfo.Arguments = String.Join(" ", newArgs.ToArray());
-            procInfo.UseShellExecute = true;
+            foreach (string arg in newArgs)
+            {
+                procInfo.ArgumentList.Add(arg);
+            }
+            // Redirecting needs the shell off, so the shell is used only when nothing is redirected.
+            procInfo.UseShellExecute = !(procInfo.RedirectStandardOutput || procInfo.RedirectStandardError
+                || procInfo.RedirectStandardInput);
             // The returned Process is not kept or waited on, so the launcher exits once the
             // program is started.
             Process.Start(procInfo);

@@ -9,7 +9,7 @@ namespace startbg
     // Runs the built startbg.dll as its users do, with a settings file written beside it.
     public class ProgramTests
     {
-        string dir = Directory.CreateTempSubdirectory().FullName;
+        string dir = Directory.CreateTempSubdirectory("start bg").FullName;
 
         static Process Run(string settings, params string[] args)
         {
@@ -51,7 +51,7 @@ namespace startbg
 
         [Theory]
         [InlineData("WindowStyle", "hidden", true)]
-        [InlineData("RedirectStandardOutput", "False", true)]
+        [InlineData("RedirectStandardOutput", "true", true)]
         [InlineData("WindowStyle", "Tiny", false)]
         [InlineData("RedirectStandardError", "yes", false)]
         public void AppliesSettings(string key, string value, bool starts)
