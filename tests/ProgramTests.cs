@@ -32,10 +32,8 @@ namespace startbg
         [Fact]
         public void LaunchesWithArgumentsAndDoesNotWait()
         {
-            string script = Path.Combine(dir, "job.sh"), gate = Path.Combine(dir, "gate"), done = Path.Combine(dir, "done");
-            File.WriteAllText(script, "#!/bin/sh\nwhile [ ! -e \"$1\" ]; do sleep 0.1; done\ntouch \"$2\"\n");
-            File.SetUnixFileMode(script, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
-            Assert.Equal(0, Run("", script, gate, done).ExitCode);
+            string gate = Path.Combine(dir, "gate"), done = Path.Combine(dir, "done");
+            Assert.Equal(0, Run("", "sh", "-c", "while [ ! -e \"$0\" ]; do sleep 0.1; done; touch \"$1\"", gate, done).ExitCode);
             Assert.False(File.Exists(done));
             File.WriteAllText(gate, "");
             WaitFor(done);
